@@ -29,6 +29,7 @@ namespace MaestroDCC
 
         internal static bool TypeIsZephyr = false;
         private const string MAESTRO_TASK_LIST_FILE = "safe_task_list.txt";
+        private const int MAESTRODCC_SIMULATIONSLEEP = 100; // ms that a call waits in simulation mode
 
 		private IRemotingInterface _maestroRemoteObject; //created in Startup() and cleaned up in Shutdown()
 
@@ -224,7 +225,7 @@ namespace MaestroDCC
         m_bAsyncCallInProgress = false;
         m_sLastAsyncCompletionStatusDescription = "";
         m_nLastAsyncCompletionStatus = 0;
-        m_SetupCalibration = null;
+        m_MySetupCalibration = null;
 				m_GetMaestroVariableValueInstr = null;
 				m_SetMaestroVariableValueInstr = null;
 				m_EnableMaestroDCCLog = true;
@@ -1261,7 +1262,7 @@ namespace MaestroDCC
 					string sLogFilename = string.Empty;
 					// The filename is written back into the instruction parameter, so the caller
 					// can read it after completion.
-					CMaestroRoutines.GetMostRecentLogFilename(_maestroRemoteObject, ref sLogFilename);
+					CMaestroRoutines.GetMostRecentLogFilename(_maestroRemoteObject, out sLogFilename);
 					objInstruction.ParamLogFilename.IVStringVariable_Value = sLogFilename;
 
 					TellParentThatWeAreDone(CBaseDeviceControl.PARENT_OK_STATUS, 

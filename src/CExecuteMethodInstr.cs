@@ -1,15 +1,12 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using Variables;
-using CaliperLifeSciences.Shared.BaseVariable;
 using CaliperLifeSciences.Shared.CommonVarControl;
 using CaliperLifeSciences.Shared.DCCInterfaces;
 using CaliperLifeSciences.Shared.GeneralInterfaces;
 using CaliperLifeSciences.Shared.VariablesInterfaces;
 using CaliperLifeSciences.iLinkPro.BaseDCC;
 using CaliperLifeSciences.Maestro.MaestroRemotingInterfaces;
-using MaestroProjectInterfaces;
 
 namespace MaestroDCC
 {

@@ -1,13 +1,10 @@
 using System;
 using System.Windows.Forms;
-using Variables;
-using CaliperLifeSciences.Shared.BaseVariable;
 using CaliperLifeSciences.Shared.CommonVarControl;
 using CaliperLifeSciences.Shared.DCCInterfaces;
 using CaliperLifeSciences.Shared.GeneralInterfaces;
 using CaliperLifeSciences.Shared.VariablesInterfaces;
 using CaliperLifeSciences.iLinkPro.BaseDCC;
-using MaestroProjectInterfaces;
 
 namespace MaestroDCC
 {

@@ -1,9 +1,9 @@
 using System;
-using MileVia.iLinkPro.BaseDCC;
-using MileVia.Shared.GeneralInterfaces;
-using MileVia.Shared.DCCInterfaces;
-using VariablesInterfaces = MileVia.Shared.VariablesInterfaces;
-using CommonVarControl = MileVia.Shared.CommonVarControl;
+using CaliperLifeSciences.iLinkPro.BaseDCC;
+using CaliperLifeSciences.Shared.GeneralInterfaces;
+using CaliperLifeSciences.Shared.DCCInterfaces;
+using VariablesInterfaces = CaliperLifeSciences.Shared.VariablesInterfaces;
+using CommonVarControl = CaliperLifeSciences.Shared.CommonVarControl;
 
 namespace MaestroDCC
 {

@@ -78,7 +78,7 @@ namespace  MaestroDCC
 			string strTag = TAG_MAESTROLOADWORKLIST;
 			bool bDataFound = false;
 
-			aPersistObject.BeginObjectLoad (strTag, out bDataFound);
+			aPersistObject.BeginObjectLoad (strTag, ref bDataFound);
 			if (bDataFound)
 			{
 				// Load Maestro instruction from Maestro file
@@ -86,7 +86,7 @@ namespace  MaestroDCC
 				strTag = TAG_WORKLIST;
 				// The found flag for the inner Worklist block is not checked; the worklist is read
 				// whatever it reports.
-				aPersistObject.BeginObjectLoad (strTag, out bDataFound);
+				aPersistObject.BeginObjectLoad (strTag, ref bDataFound);
 				
 				// worklist
 				m_strParamWorklist.Load (ref aPersistObject);
@@ -119,12 +119,12 @@ namespace  MaestroDCC
 			string strTag = TAG_SCICLONELOADWORKLIST;
 			bool bDataFound = false;
 
-			aPersistObject.BeginObjectLoad (strTag, out bDataFound);
+			aPersistObject.BeginObjectLoad (strTag, ref bDataFound);
 			if (bDataFound)
 			{
 				// # worklist #
 				strTag = TAG_WORKLIST;
-				aPersistObject.BeginObjectLoad (strTag, out bDataFound);
+				aPersistObject.BeginObjectLoad (strTag, ref bDataFound);
 				
 				// worklist
 				m_strParamWorklist.Load (ref aPersistObject);

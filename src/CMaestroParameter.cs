@@ -80,7 +80,7 @@ namespace MaestroDCC
 			// tried.
 			bool bDataFound = false;
 
-			objPersist.BeginObjectLoad (strTag, out bDataFound);
+			objPersist.BeginObjectLoad (strTag, ref bDataFound);
 			if (bDataFound)
 			{
 				// name
@@ -120,7 +120,7 @@ namespace MaestroDCC
 			bool bDataFound = false;
 
 			// If neither tag is present, name and type keep their current values.
-			objPersist.BeginObjectLoad (strTag, out bDataFound);
+			objPersist.BeginObjectLoad (strTag, ref bDataFound);
 			if (bDataFound)
 			{
 				// name
@@ -232,17 +232,17 @@ namespace MaestroDCC
         {
             switch (eType)
             {
-				case enumTypeOfParameter.tpBool:
+				case enumTypeOfParameter.eBool:
 					return PARAMTYPE_BOOLEAN;
 
-				case enumTypeOfParameter.tpString:
+				case enumTypeOfParameter.eString:
 					return PARAMTYPE_STRING;
 
-				case enumTypeOfParameter.tpNumeric:
+				case enumTypeOfParameter.eSingle:
 					return PARAMTYPE_NUMERIC;
 
 
-				case enumTypeOfParameter.tpTime:
+				case enumTypeOfParameter.eTime:
 					return PARAMTYPE_TIME;
 
                 default:
@@ -264,16 +264,16 @@ namespace MaestroDCC
             switch (strType)
             {
 				case PARAMTYPE_NUMERIC:
-					return enumTypeOfParameter.tpNumeric;
+					return enumTypeOfParameter.eSingle;
 
 				case PARAMTYPE_BOOLEAN:
-					return enumTypeOfParameter.tpBool;
+					return enumTypeOfParameter.eBool;
 
 				case PARAMTYPE_STRING:
-					return enumTypeOfParameter.tpString;
+					return enumTypeOfParameter.eString;
 
 				case PARAMTYPE_TIME:
-					return enumTypeOfParameter.tpTime;
+					return enumTypeOfParameter.eTime;
 
                 default:
 					throw new Exception ("unknown MaestroParam string: " + strType);

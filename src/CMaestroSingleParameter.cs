@@ -61,7 +61,7 @@ namespace MaestroDCC
 			bool bObjLoaded = true;
 
 			// The found flag is not checked; base and value are read either way.
-			objPersist.BeginObjectLoad (strTag, out bObjLoaded);
+			objPersist.BeginObjectLoad (strTag, ref bObjLoaded);
 			base.load (objPersist);     // name and type
 			m_SingleParam.Load (ref objPersist);
 			objPersist.EndObjectLoad (strTag);

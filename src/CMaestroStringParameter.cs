@@ -63,7 +63,7 @@ namespace MaestroDCC
 
 			// The found flag is not checked; base and value are read whether or not the tag
 			// exists.
-			objPersist.BeginObjectLoad (strTag, out bObjLoaded);
+			objPersist.BeginObjectLoad (strTag, ref bObjLoaded);
 			base.load (objPersist);     // name and type
 			m_StringParam.Load (ref objPersist);
 			objPersist.EndObjectLoad (strTag);

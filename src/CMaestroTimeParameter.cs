@@ -70,7 +70,7 @@ namespace MaestroDCC
 
             // The found flag is not checked; base and value are read whether or not the tag
             // exists.
-            objPersist.BeginObjectLoad(strTag, out bObjLoaded);
+            objPersist.BeginObjectLoad(strTag, ref bObjLoaded);
             base.load(objPersist);     // name and type
             _timeParam.Load(ref objPersist);
             objPersist.EndObjectLoad(strTag);

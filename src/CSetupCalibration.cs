@@ -1,6 +1,6 @@
-using MileVia.Shared.GeneralInterfaces;
-using MileVia.Shared.DCCInterfaces;
-using MileVia.iLinkPro.BaseDCC;
+using CaliperLifeSciences.Shared.GeneralInterfaces;
+using CaliperLifeSciences.Shared.DCCInterfaces;
+using CaliperLifeSciences.iLinkPro.BaseDCC;
 
 namespace MaestroDCC
 {

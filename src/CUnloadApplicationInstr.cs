@@ -1,9 +1,8 @@
 using System;
-using MileVia.Shared.GeneralInterfaces;
-using MileVia.Shared.DCCInterfaces;
-using MileVia.iLinkPro.BaseDCC;
-using MileVia.Shared.VariablesInterfaces;
-using MaestroProjectInterfaces;
+using CaliperLifeSciences.Shared.GeneralInterfaces;
+using CaliperLifeSciences.Shared.DCCInterfaces;
+using CaliperLifeSciences.iLinkPro.BaseDCC;
+using CaliperLifeSciences.Shared.VariablesInterfaces;
 
 namespace MaestroDCC
 {

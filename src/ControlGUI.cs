@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using CaliperLifeSciences.Shared.CommonVarControl;
-using CaliperLifeSciences.Shared.SharedData;
 using CaliperLifeSciences.Shared.VariablesInterfaces;
 using CaliperLifeSciences.Shared.GeneralInterfaces;
 using CaliperLifeSciences.Shared.DCCInterfaces;

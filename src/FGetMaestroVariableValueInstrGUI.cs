@@ -3,11 +3,11 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.ComponentModel;
 using System.Windows.Forms;
-using MileVia.iLinkPro.BaseDCC;
-using MileVia.Shared.DCCInterfaces;
-using ReplicatorCommonVariableGUI = MileVia.Shared.CommonVarControl;
-using MileVia.Shared.VariablesInterfaces;
-using MileVia.Maestro.MaestroRemotingInterfaces;
+using CaliperLifeSciences.iLinkPro.BaseDCC;
+using CaliperLifeSciences.Shared.DCCInterfaces;
+using ReplicatorCommonVariableGUI = CaliperLifeSciences.Shared.CommonVarControl;
+using CaliperLifeSciences.Shared.VariablesInterfaces;
+using CaliperLifeSciences.Maestro.MaestroRemotingInterfaces;
 
 namespace MaestroDCC
 {
@@ -101,8 +101,8 @@ namespace MaestroDCC
 			this.components = new System.ComponentModel.Container();
 			this.buttonCancel = new System.Windows.Forms.Button();
 			this.buttonOK = new System.Windows.Forms.Button();
-			this.NameStringVarGUI = new MileVia.Shared.CommonVarControl.StringVarGUI();
-			this.ValueStringVarGUI = new MileVia.Shared.CommonVarControl.StringVarGUI();
+			this.NameStringVarGUI = new CaliperLifeSciences.Shared.CommonVarControl.StringVarGUI();
+			this.ValueStringVarGUI = new CaliperLifeSciences.Shared.CommonVarControl.StringVarGUI();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
 			this.richTextBox1 = new System.Windows.Forms.RichTextBox();
 			this.errorProvider1 = new System.Windows.Forms.ErrorProvider(this.components);

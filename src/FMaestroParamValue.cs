@@ -80,7 +80,7 @@ namespace MaestroDCC
 					this.StringVarGUI.VariablesPoolGUIToUse = poolGUI;
 				}
 					break;
-                case enumTypeOfParameter.eDouble:
+                case enumTypeOfParameter.eSingle:
 				{
 					CMaestroSingleParameter objAESingle =(CMaestroSingleParameter)objAEParam;
 					this.SingleVarGUI.Visible = true;

@@ -6,17 +6,17 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Reflection;
 
-using MileVia.Maestro.AEMaestroDeckControl;
-using MileVia.iLinkPro.Variables;
-using MileVia.iLinkPro.BaseDCC;
+using CaliperLifeSciences.Maestro.AEMaestroDeckControl;
+using CaliperLifeSciences.iLinkPro.Variables;
+using CaliperLifeSciences.iLinkPro.BaseDCC;
 
 
-using MileVia.Shared.VariablesInterfaces;
-using MileVia.Shared.GeneralInterfaces;
+using CaliperLifeSciences.Shared.VariablesInterfaces;
+using CaliperLifeSciences.Shared.GeneralInterfaces;
 
-using MileVia.Shared.MaterialInterface;
-using MileVia.Shared.DeckBasicDefs;
-using MileVia.Shared.DCCInterfaces;
+using CaliperLifeSciences.Shared.MaterialInterface;
+using CaliperLifeSciences.Shared.DeckBasicDefs;
+using CaliperLifeSciences.Shared.DCCInterfaces;
 
 #endregion
 
@@ -49,7 +49,7 @@ namespace MaestroDCC
         #region PRIVATE MEMBERS
 
         private MaterialHandling m_MaterialHandlingGUI              ;
-        private MileVia.Maestro.AEMaestroDeckControl.ucLayout m_DeckControl;
+        private CaliperLifeSciences.Maestro.AEMaestroDeckControl.ucLayout m_DeckControl;
         
         /// <summary>
         /// Built from the application base directory, so it points to the Icons folder beside the
@@ -83,16 +83,16 @@ namespace MaestroDCC
         }
         
         
-        private void SetupGUI( MileVia.Maestro.AEMaestroDeckControl.ucLayout control)
+        private void SetupGUI( CaliperLifeSciences.Maestro.AEMaestroDeckControl.ucLayout control)
         {
             m_DeckControl                                           = control;
 
-            control.EventNewDeckItem                                += new MileVia.Maestro.AEMaestroDeckControl.ucLayout.delegateNewDeckItem ( control_EventNewDeckItem );
-            control.EventSelectDeckItem                             += new MileVia.Maestro.AEMaestroDeckControl.ucLayout.delegateSelectDeckItem ( control_EventSelectDeckItem );
+            control.EventNewDeckItem                                += new CaliperLifeSciences.Maestro.AEMaestroDeckControl.ucLayout.delegateNewDeckItem ( control_EventNewDeckItem );
+            control.EventSelectDeckItem                             += new CaliperLifeSciences.Maestro.AEMaestroDeckControl.ucLayout.delegateSelectDeckItem ( control_EventSelectDeckItem );
 
-            control.EventMoveDeckItem                               += new MileVia.Maestro.AEMaestroDeckControl.ucLayout.delegateMoveDeckItem ( control_EventMoveDeckItem );
-            control.EventDeleteDeckItem                             += new MileVia.Maestro.AEMaestroDeckControl.ucLayout.delegateDeleteDeckItem(control_EventDeleteDeckItem);
-            control.EventEditDeckItem                               += new MileVia.Maestro.AEMaestroDeckControl.ucLayout.delegateEditDeckItem(control_EventEditDeckItem);
+            control.EventMoveDeckItem                               += new CaliperLifeSciences.Maestro.AEMaestroDeckControl.ucLayout.delegateMoveDeckItem ( control_EventMoveDeckItem );
+            control.EventDeleteDeckItem                             += new CaliperLifeSciences.Maestro.AEMaestroDeckControl.ucLayout.delegateDeleteDeckItem(control_EventDeleteDeckItem);
+            control.EventEditDeckItem                               += new CaliperLifeSciences.Maestro.AEMaestroDeckControl.ucLayout.delegateEditDeckItem(control_EventEditDeckItem);
 
         }
 
@@ -132,11 +132,11 @@ namespace MaestroDCC
                 if(deckElementVariable!= null)
                 {
                     MaterialInformation = deckElementVariable.Value;
-                    m_MaterialSelected = new MileVia.iLinkPro.Variables.Material(v.Designation, "description", MaterialInformation.Consumable);
+                    m_MaterialSelected = new CaliperLifeSciences.iLinkPro.Variables.Material(v.Designation, "description", MaterialInformation.Consumable);
                 
                     System.Console.WriteLine("MaestroDeckController Event_SelectDeckItemEvent: Consumable Being Dragged = " + m_MaterialSelected.Consumable.ConsumableName+" "+m_MaterialSelected.Consumable.Density);
 
-                    MileVia.Shared.MaterialInterface.IDvMaterial MaterialSelectedCasted= m_MaterialSelected;
+                    CaliperLifeSciences.Shared.MaterialInterface.IDvMaterial MaterialSelectedCasted= m_MaterialSelected;
 
                     // THROW SELECT EVENT TO LINK
                     ThrowEventMaterialSelectedToDrag(Designator, ConvertMaestroRowColumnToLogicalPosition(plateLocation), MaterialSelectedCasted);
@@ -289,7 +289,7 @@ namespace MaestroDCC
         /// <summary>
         /// Builds an icon file name such as "Category Density.ico" from the consumable's fields.
         /// </summary>
-        private string getIconNameFromConsumable( MileVia.Shared.Consumables.clsConsumable consumable )
+        private string getIconNameFromConsumable( CaliperLifeSciences.Shared.Consumables.clsConsumable consumable )
         {
             return consumable.Category + " " + consumable.Density + ".ico";
         }
@@ -298,7 +298,7 @@ namespace MaestroDCC
         /// Adds the consumable as a new deck element variable. Each call gets a new GUID, so adding
         /// the same material twice gives two variables unless it was removed first.
         /// </summary>
-        private void AddConsumableToVariablePool( string Destination, Object DestinationVariablePool, MileVia.Shared.Consumables.clsConsumable NewConsumable, int logicalPosition)
+        private void AddConsumableToVariablePool( string Destination, Object DestinationVariablePool, CaliperLifeSciences.Shared.Consumables.clsConsumable NewConsumable, int logicalPosition)
         {            
             // convert the logical position to a RC position on the layout
             int row = 0;
@@ -341,7 +341,7 @@ namespace MaestroDCC
         /// Turns deck coordinates into coordinates local to this layout and forwards the drop only
         /// when the hit area reports a deck position.
         /// </summary>
-        public override void DragDropMaterial(ref float XDeck, ref float YDeck, ref MileVia.Shared.MaterialInterface.IDvMaterial material)
+        public override void DragDropMaterial(ref float XDeck, ref float YDeck, ref CaliperLifeSciences.Shared.MaterialInterface.IDvMaterial material)
         {
             System.Console.WriteLine("MaestroDeckController : DragDropMaterial, X= " + XDeck.ToString()+", Y="+YDeck.ToString());
 
@@ -543,7 +543,7 @@ namespace MaestroDCC
         /// Reads the materials already at the target position before this material is moved, so the
         /// event can list them.
         /// </summary>
-        public override void AddOrMoveMaterialInLayout(ref IVVariablesPool layoutVariablePool, ref string layoutName, ref float materialLogicalPosition, ref MileVia.Shared.MaterialInterface.IDvMaterial material)
+        public override void AddOrMoveMaterialInLayout(ref IVVariablesPool layoutVariablePool, ref string layoutName, ref float materialLogicalPosition, ref CaliperLifeSciences.Shared.MaterialInterface.IDvMaterial material)
         {
             base.AddOrMoveMaterialInLayout(ref layoutVariablePool, ref layoutName, ref materialLogicalPosition, ref material);
 
@@ -657,7 +657,7 @@ namespace MaestroDCC
             if (deckElementVariable != null)
             {
                 MaterialInformation = ((IVDeckElementVariable)deckElementVariable).Value;
-                m_MaterialSelected = new MileVia.iLinkPro.Variables.Material(deckElementVariable.Designation, "MyMaterialDescription", MaterialInformation.Consumable);
+                m_MaterialSelected = new CaliperLifeSciences.iLinkPro.Variables.Material(deckElementVariable.Designation, "MyMaterialDescription", MaterialInformation.Consumable);
             }
 
             // Also goes ahead with a material left over from an earlier select when the lookup
@@ -705,7 +705,7 @@ namespace MaestroDCC
             if (deckElementVariable != null)
             {
                 CDeckElementInfo MaterialInformation = ( ( IVDeckElementVariable) deckElementVariable ).Value;
-                IDvMaterial MaterialSelected = new MileVia.iLinkPro.Variables.Material(deckElementVariable.Designation, "MyMaterialDescription", MaterialInformation.Consumable);
+                IDvMaterial MaterialSelected = new CaliperLifeSciences.iLinkPro.Variables.Material(deckElementVariable.Designation, "MyMaterialDescription", MaterialInformation.Consumable);
                 
 
               

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-using MileVia.iLinkPro.BaseDCC;
+using CaliperLifeSciences.iLinkPro.BaseDCC;
 
 namespace MaestroDCC
 {
