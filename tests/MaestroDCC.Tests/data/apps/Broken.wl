@@ -1,0 +1,2 @@
+OnPostPick
+MissingMethod

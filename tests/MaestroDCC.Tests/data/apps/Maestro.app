@@ -1,0 +1,5 @@
+OnInitialization
+MoveToSafePosition
+OnPostPick
+OnStartOfApplication
+Dispense Volume:Single Mix:Bool Plate:String Wait:Time
