@@ -22,7 +22,12 @@ namespace CaliperLifeSciences.Shared.CommonVarControl
         private const string TAG_VALUE = "Value";
         protected static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
-        private string m_Literal = string.Empty;
+        private string m_Literal;
+
+        protected CVariableParam()
+        {
+            m_Literal = Normalize(string.Empty);
+        }
 
         public IVVariable AssociatedVariable { get; set; }
         public IVVariablesPool VariablesPoolToUse { get; set; }

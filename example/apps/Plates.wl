@@ -1,0 +1,2 @@
+Wash
+Dispense
