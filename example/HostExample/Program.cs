@@ -10,6 +10,7 @@ using CaliperLifeSciences.iLinkPro.BaseDCC;
 using CaliperLifeSciences.iLinkPro.Variables;
 using CaliperLifeSciences.Maestro.MaestroRemotingInterfaces;
 using CaliperLifeSciences.Shared.DCCAdapterInterfaces;
+using CaliperLifeSciences.Shared.Consumables;
 using CaliperLifeSciences.Shared.DCCInterfaces;
 using CaliperLifeSciences.Shared.GeneralInterfaces;
 using MaestroDCC;
@@ -163,6 +164,11 @@ namespace HostExample
             }
         }
 
+        private static string Describe(clsConsumable consumable)
+        {
+            return consumable.ConsumableID + ": " + consumable.ConsumableName + ", " + consumable.Category + ", density " + consumable.Density;
+        }
+
         /// <summary>Carries out one command; false on quit.</summary>
         private bool Execute(string line)
         {
@@ -280,6 +286,21 @@ namespace HostExample
                 case "setup":
                     ShowSetup();
                     break;
+                case "consumable-add":
+                    ConsumablesDBServer.getInstance().addConsumable(new clsConsumable { ConsumableID = words[1], ConsumableName = words[2], Category = words[3], Density = words[4] });
+                    Console.WriteLine("  added " + words[1]);
+                    break;
+                case "consumables":
+                    foreach (clsConsumable consumable in ConsumablesDBServer.getInstance().getAllConsumables())
+                        Console.WriteLine("  " + Describe(consumable));
+                    break;
+                case "consumable":
+                    clsConsumable found = ConsumablesDBServer.getInstance().getConsumable(words[1]);
+                    Console.WriteLine("  " + (found == null ? words[1] + " is not in the database" : Describe(found)));
+                    break;
+                case "consumable-known":
+                    Console.WriteLine("  " + words[1] + (ConsumablesDBServer.getInstance().consumableInDatabase(words[1]) ? " was" : " was not") + " in the database when it was loaded");
+                    break;
                 default:
                     Console.WriteLine("  unknown command: " + words[0]);
                     break;
@@ -299,8 +320,9 @@ namespace HostExample
                     case "--host": hostMachine = args[++i]; break;
                     case "--designation": designation = args[++i]; break;
                     case "--simulate": simulate = true; break;
+                    case "--consumables": clsConsumablesAPI.DatabasePath = args[++i]; break;
                     default:
-                        Console.Error.WriteLine("usage: HostExample.exe [--host NAME] [--designation NAME] [--simulate] < commands");
+                        Console.Error.WriteLine("usage: HostExample.exe [--host NAME] [--designation NAME] [--simulate] [--consumables FILE] < commands");
                         return 2;
                 }
             }
