@@ -206,8 +206,8 @@ namespace MaestroDCC
             return logicalPosition;
         }
         /// <summary>
-        /// Returns -1 when the material is not in the pool, and otherwise always position 1,
-        /// because currentPlateLocation is never changed from 1.
+        /// Returns -1 when the material is not in the pool, and otherwise its position on the
+        /// deck, counted row by row from 1.
         /// </summary>
         public override Int16 getLogicalPositionForMaterialInPool(ref IVVariablesPool iMaterialLayout, ref string materialName)
         {
@@ -225,7 +225,7 @@ namespace MaestroDCC
 
             if ( materialInformation != null )
             {
-                
+                currentPlateLocation = (materialInformation.RowOnDeck - 1) * (CDeviceControl.TypeIsZephyr ? MAX_COLUMNS_ZEPHYR : MAX_COLUMNS_SCICLONE) + materialInformation.ColumnOnDeck;
                 // convert the plate location to a logical position
                 logicalPosition = ConvertMaestroRowColumnToLogicalPosition(currentPlateLocation);
                 

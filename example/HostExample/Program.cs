@@ -13,6 +13,8 @@ using CaliperLifeSciences.Shared.DCCAdapterInterfaces;
 using CaliperLifeSciences.Shared.Consumables;
 using CaliperLifeSciences.Shared.DCCInterfaces;
 using CaliperLifeSciences.Shared.GeneralInterfaces;
+using CaliperLifeSciences.Shared.MaterialInterface;
+using CaliperLifeSciences.Shared.VariablesInterfaces;
 using MaestroDCC;
 
 namespace HostExample
@@ -24,6 +26,9 @@ namespace HostExample
         private readonly List<IDvInstruction> m_Steps = new List<IDvInstruction>();
         private CDeviceControl m_Device;
         private ControlGUI m_ControlGUI;
+        private readonly VariablePool m_DeckPool = new VariablePool();
+        private MaterialHandlingController m_Deck;
+        private Form m_DeckWindow;
 
         public void InstructionCompleted(int status, int errorCode, string description)
         {
@@ -164,6 +169,78 @@ namespace HostExample
             }
         }
 
+        /// <summary>
+        /// The device's part of the deck layout editor, made on first use and hosted in the
+        /// editor's window; every notification it raises is printed.
+        /// </summary>
+        private MaterialHandlingController Deck
+        {
+            get
+            {
+                if (m_Deck != null)
+                    return m_Deck;
+                m_Deck = new MaterialHandlingController();
+                m_Deck.Designator = m_Device.Designation;
+                m_Deck.VariablePool = m_DeckPool;
+                m_Deck.MaterialDragDropCompleted += (source, x, y) => Console.WriteLine("  notified: drag and drop complete at " + x + ", " + y);
+                m_Deck.MaterialSelectedToDrag += (designator, position, material) => Console.WriteLine("  notified: " + material.Name + " selected at position " + position);
+                m_Deck.MaterialAdded += (designator, position, material, found, others) => Console.WriteLine("  notified: " + material.Name + " added at position " + position + (found ? "; in that row already" + others.TrimStart(',') : ""));
+                m_Deck.MaterialRemoved += (designator, position, material) => Console.WriteLine("  notified: remove " + material.Name + " from position " + position);
+                m_Deck.MaterialEdited += (designator, position, material) => Console.WriteLine("  notified: edit " + material.Name + " at position " + position);
+                Panel editor = new Panel();
+                editor.Dock = DockStyle.Fill;
+                editor.Controls.Add((Control)m_Deck.MaterialLayoutUC);
+                m_DeckWindow = new Form();
+                m_DeckWindow.Text = "Deck layout";
+                m_DeckWindow.ClientSize = ((Control)m_Deck.MaterialLayoutUC).Size;
+                m_DeckWindow.Controls.Add(editor);
+                m_DeckWindow.FormClosing += (sender, e) => { e.Cancel = true; m_DeckWindow.Hide(); };
+                return m_Deck;
+            }
+        }
+
+        private void DeckCommand(string[] words)
+        {
+            IVVariablesPool layout = m_DeckPool;
+            string name = words.Length > 1 ? words[1] : null;
+            switch (words[0])
+            {
+                case "deck-add":
+                    clsConsumable consumable = ConsumablesDBServer.getInstance().getConsumable(words[2]);
+                    if (consumable == null)
+                        throw new ArgumentException("No consumable " + words[2]);
+                    string layoutName = "Deck";
+                    float position = float.Parse(words[3], CultureInfo.InvariantCulture);
+                    IDvMaterial material = new Material(name, "", consumable);
+                    Deck.AddOrMoveMaterialInLayout(ref layout, ref layoutName, ref position, ref material);
+                    break;
+                case "deck-list":
+                    Deck.UpdateAllPositions();
+                    foreach (Material placed in Deck.MaterialsPlacedInLayout)
+                        Console.WriteLine("  " + placed.Name + ": " + placed.Position + " (" + placed.Consumable.ConsumableName + ")");
+                    break;
+                case "deck-where":
+                    Console.WriteLine("  " + name + " is at position " + Deck.getLogicalPositionForMaterialInPool(ref layout, ref name));
+                    break;
+                case "deck-drop":
+                    float x = float.Parse(words[2], CultureInfo.InvariantCulture), y = float.Parse(words[3], CultureInfo.InvariantCulture);
+                    bool onDeck = Deck.HitLocation(ref x, ref y);
+                    Console.WriteLine("  " + x + ", " + y + (onDeck ? " is on the deck" : " is off the deck"));
+                    IVDeckElementVariable placedVariable = m_DeckPool.GetVariable(name) as IVDeckElementVariable;
+                    if (placedVariable == null)
+                        throw new ArgumentException(name + " is not on the deck");
+                    IDvMaterial dropped = new Material(name, "", placedVariable.Value.Consumable);
+                    Deck.DragDropMaterial(ref x, ref y, ref dropped);
+                    break;
+                case "deck":
+                    IDvSetupCalibration setup = new CSetupCalibration();
+                    Deck.Setup(ref setup);
+                    Deck.UpdateAllPositions();
+                    m_DeckWindow.ShowDialog();
+                    break;
+            }
+        }
+
         private static string Describe(clsConsumable consumable)
         {
             return consumable.ConsumableID + ": " + consumable.ConsumableName + ", " + consumable.Category + ", density " + consumable.Density;
@@ -286,6 +363,13 @@ namespace HostExample
                 case "setup":
                     ShowSetup();
                     break;
+                case "deck-add":
+                case "deck-list":
+                case "deck-where":
+                case "deck-drop":
+                case "deck":
+                    DeckCommand(words);
+                    break;
                 case "consumable-add":
                     ConsumablesDBServer.getInstance().addConsumable(new clsConsumable { ConsumableID = words[1], ConsumableName = words[2], Category = words[3], Density = words[4] });
                     Console.WriteLine("  added " + words[1]);
@@ -311,6 +395,8 @@ namespace HostExample
         [STAThread]
         public static int Main(string[] args)
         {
+            Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
+            Application.ThreadException += (sender, e) => Console.WriteLine("  error: " + e.Exception.Message);
             string hostMachine = "localhost", designation = null;
             bool simulate = false;
             for (int i = 0; i < args.Length; i++)

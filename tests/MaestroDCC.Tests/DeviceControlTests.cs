@@ -187,12 +187,11 @@ namespace MaestroDCC.Tests
         public void AbortStopsTheRunWithoutReportingIt()
         {
             CDeviceControl device = StartDevice();
-            CExecuteMethodInstr method = new CExecuteMethodInstr("Maestro");
-            method.ParamApplication.IVStringVariable_Value = "Maestro";
-            method.ParamMethod.IVStringVariable_Value = "OnPostPick";
+            CExecuteWorklistInstr run = new CExecuteWorklistInstr("Maestro");
+            run.ParamWorklist.IVStringVariable_Value = "Long";
             object parent = m_Parent;
             int step = 1;
-            IDvInstruction instruction = method;
+            IDvInstruction instruction = run;
             device.ExecuteInstruction(ref instruction, ref step, ref parent);
 
             device.Abort();

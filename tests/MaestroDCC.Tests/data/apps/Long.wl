@@ -1,0 +1,10 @@
+OnPostPick
+OnPostPick
+OnPostPick
+OnPostPick
+OnPostPick
+OnPostPick
+OnPostPick
+OnPostPick
+OnPostPick
+OnPostPick
