@@ -6,6 +6,7 @@ namespace CaliperLifeSciences.Shared.ApplicationLog
 {
     public class Logger
     {
+        private static readonly object WriteLock = new object();
         private readonly string m_FilePath;
         private readonly bool m_KeepOldEntries;
         private bool m_Started;
@@ -27,7 +28,7 @@ namespace CaliperLifeSciences.Shared.ApplicationLog
         {
             if (!m_Started)
                 return;
-            lock (this)
+            lock (WriteLock)
                 File.AppendAllText(m_FilePath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + text + Environment.NewLine);
         }
     }

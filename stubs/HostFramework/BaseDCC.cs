@@ -146,14 +146,12 @@ namespace CaliperLifeSciences.iLinkPro.BaseDCC
     public abstract class CBaseInstructionWithVariables : IDvInstruction
     {
         protected string m_strDesignation;
-        protected string m_strIconName;
         protected string m_strMyDeviceDesignation;
         private IVVariablesPool m_VariablesPool;
 
         protected CBaseInstructionWithVariables(string designation, string iconName, string deviceDesignation)
         {
             m_strDesignation = designation;
-            m_strIconName = iconName;
             m_strMyDeviceDesignation = deviceDesignation;
         }
 
@@ -270,7 +268,6 @@ namespace CaliperLifeSciences.iLinkPro.BaseDCC
         protected IDvMaterial m_MaterialSelected;
         protected CDeckHitArea m_HitArea;
         protected List<IDvMaterial> m_MaterialsPlacedInLayout = new List<IDvMaterial>();
-        private readonly string m_DeviceControlType;
 
         public event Action<object, int, int> MaterialDragDropCompleted;
         public event Action<string, short, IDvMaterial> MaterialSelectedToDrag;
@@ -278,18 +275,13 @@ namespace CaliperLifeSciences.iLinkPro.BaseDCC
         public event Action<string, int, IDvMaterial> MaterialRemoved;
         public event Action<string, int, IDvMaterial> MaterialEdited;
 
+        /// <param name="deviceControlType">full name of the device control this deck belongs to</param>
         protected CBaseDeckElementController(string deviceControlType)
         {
-            m_DeviceControlType = deviceControlType;
             m_HitArea = new CDeckHitArea(this);
         }
 
         public string Designator { get; set; }
-
-        public string DeviceControlType
-        {
-            get { return m_DeviceControlType; }
-        }
 
         /// <summary>The layout pool the materials are placed in.</summary>
         public IVVariablesPool VariablePool

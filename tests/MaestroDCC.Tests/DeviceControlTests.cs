@@ -98,7 +98,8 @@ namespace MaestroDCC.Tests
             Completion failed = m_Parent.Run(device, run);
             AssertError(failed);
             Assert.Contains("MissingMethod", failed.Text);
-            Assert.Equal(enumDccStates.DCCSTATE_ERROR, device.State);
+            // The parent is told first; the error state follows on the same thread.
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => device.State == enumDccStates.DCCSTATE_ERROR, 2000));
 
             load.ParamWorklist.IVStringVariable_Value = "NoSuchWorklist";
             AssertError(m_Parent.Run(device, load));
