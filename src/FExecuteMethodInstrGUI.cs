@@ -263,6 +263,8 @@ namespace MaestroDCC
 			FMaestroParamValue paramValueGUI = new FMaestroParamValue();
 			paramValueGUI.AttachTo((CMaestroParameter)m_tmpInstruction.MaestroParameters[listBoxParameters.SelectedIndex], VariablesPoolGUIToUse);
 			paramValueGUI.ShowDialog(this);
+			// Under Mono a modal dialog that ends by hiding itself leaves its owner disabled.
+			Enabled = true;
 			paramValueGUI.Dispose();
 		}
 
