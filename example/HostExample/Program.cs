@@ -424,8 +424,16 @@ namespace HostExample
             host.m_ControlGUI.DeviceControl = host.m_Device;
 
             IDvSetupCalibration setup = new CSetupCalibration();
-            host.m_Device.Startup(ref setup);
-            host.m_Device.Initialize();
+            try
+            {
+                host.m_Device.Startup(ref setup);
+                host.m_Device.Initialize();
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("error: " + e.Message);
+                return 1;
+            }
             Console.WriteLine("Started " + host.m_Device.Designation + " on " + hostMachine + (simulate ? " (simulation)" : "") + ", state " + host.m_Device.State);
             try
             {
