@@ -93,12 +93,12 @@ namespace MaestroDCC
             {
                 BinaryServerFormatterSinkProvider binaryFormatterSinkProvider
                     = new BinaryServerFormatterSinkProvider();
-                binaryFormatterSinkProvider.TypeFilterLevel = TypeFilterLevel.Full;
-                binaryFormatterSinkProvider.TypeFilterLevel = TypeFilterLevel.Full;
+                binaryFormatterSinkProvider.TypeFilterLevel = TypeFilterLevel.Low;
+                binaryFormatterSinkProvider.TypeFilterLevel = TypeFilterLevel.Low;
 
                 System.Collections.IDictionary props = new Hashtable();
                 props["port"] = 0;
-                props["typeFilterLevel"] = TypeFilterLevel.Full;
+                props["typeFilterLevel"] = TypeFilterLevel.Low;
                 props["name"] = "MaestroDCCChannel";
                 props["secure"] = false;
 
