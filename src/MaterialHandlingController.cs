@@ -579,12 +579,12 @@ namespace MaestroDCC
             }
 
             // SEND THE EVENT
-            ThrowEventMaterialAdded(Designator, (int)materialLogicalPosition, m_MaterialSelected, isMaterialsFound, otherMaterials );
+            ThrowEventMaterialAdded(Designator, (int)materialLogicalPosition, material, isMaterialsFound, otherMaterials );
 
         }
 
         /// <summary>
-        /// Gets all materials in the same row as the position, not the exact cell, keyed by name.
+        /// Gets all materials at the position's row and column, keyed by name.
         /// Two materials with the same name make SortedList.Add throw.
         /// </summary>
         private SortedList GetMaterialsAtThisPosition(Object variablePool, int logicalPosition)
@@ -614,7 +614,7 @@ namespace MaestroDCC
                                         
                     // get the positions mapped backed to r c
                     int rowPosition = materialInformation.RowOnDeck;
-                    if ( rowPosition == row )
+                    if ( rowPosition == row && materialInformation.ColumnOnDeck == column )
                     {
                         Material nextMaterialInLayout = new Material(deckElementVariable.Designation, "", materialInformation.Consumable, "Position " + rowPosition.ToString());
                         materialsFound.Add(nextMaterialInLayout.Name, nextMaterialInLayout);

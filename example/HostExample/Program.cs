@@ -184,7 +184,7 @@ namespace HostExample
                 m_Deck.VariablePool = m_DeckPool;
                 m_Deck.MaterialDragDropCompleted += (source, x, y) => Console.WriteLine("  notified: drag and drop complete at " + x + ", " + y);
                 m_Deck.MaterialSelectedToDrag += (designator, position, material) => Console.WriteLine("  notified: " + material.Name + " selected at position " + position);
-                m_Deck.MaterialAdded += (designator, position, material, found, others) => Console.WriteLine("  notified: " + material.Name + " added at position " + position + (found ? "; in that row already" + others.TrimStart(',') : ""));
+                m_Deck.MaterialAdded += (designator, position, material, found, others) => Console.WriteLine("  notified: " + material.Name + " added at position " + position + (found ? "; at that position already" + others.TrimStart(',') : ""));
                 m_Deck.MaterialRemoved += (designator, position, material) => Console.WriteLine("  notified: remove " + material.Name + " from position " + position);
                 m_Deck.MaterialEdited += (designator, position, material) => Console.WriteLine("  notified: edit " + material.Name + " at position " + position);
                 Panel editor = new Panel();

@@ -336,7 +336,6 @@ namespace CaliperLifeSciences.iLinkPro.BaseDCC
         public virtual void AddOrMoveMaterialInLayout(ref IVVariablesPool layoutVariablePool, ref string layoutName, ref float materialLogicalPosition, ref IDvMaterial material)
         {
             m_VariablePool = layoutVariablePool;
-            m_MaterialSelected = material;
         }
 
         public abstract short getLogicalPositionForMaterialInPool(ref IVVariablesPool iMaterialLayout, ref string materialName);

@@ -86,13 +86,19 @@ namespace MaestroDCC.Tests
         }
 
         [Fact]
-        public void MaterialsAlreadyInTheSameRowAreReported()
+        public void TheAddedNoticeNamesThePlacedMaterialAndOnlyThoseAlreadyAtItsPosition()
         {
             MaterialHandlingController deck = NewDeck(false);
             Place(deck, "Plate1", 6);
-            Place(deck, "Plate2", 11);
+            Place(deck, "Plate2", 8);
             Place(deck, "Plate3", 8);
-            Assert.Equal("Plate3 added at 8, Plate1", m_Notices.Last());
+            Assert.Equal("Plate3 added at 8, Plate2", m_Notices.Last());
+
+            // A drag of Plate1 is pending when another material is placed.
+            deck.UpdateAllPositions();
+            Mouse(((MaterialHandling)deck.MaterialLayoutUC).ucLayout1, "OnMouseDown", 6, 0);
+            Place(deck, "Plate4", 7);
+            Assert.Equal("Plate4 added at 7", m_Notices.Last());
         }
 
         private static void Mouse(ucLayout layout, string what, int position, int offDeck)
