@@ -314,10 +314,14 @@ namespace MaestroDCC
                     }
                     else
                     {
-                        // With no remote object, only the process cleanup runs. The base Shutdown
-                        // is called only in the branch above.
+                        // With no remote object, the remoting client is still shut down, then the
+                        // process cleanup and the base Shutdown run.
+                        if (_remotingClient != null)
+                        {
+                            _remotingClient.Shutdown();
+                        }
                         this.TerminateAnyMaestroProcessing();
-
+                        base.Shutdown();
                     }
 
 
