@@ -80,7 +80,7 @@ namespace MaestroDCC
 		public override IDvInstructionGUI NewInstructionGUI (ref IDvInstruction anInstruction)
 		{
 			// Any failure inside, including a cast of the device control or a GUI constructor,
-			// surfaces as the same unsupported-type error.
+			// surfaces as the same unsupported-type error, with the failure as its inner exception.
 			try
 			{
 				// Each known instruction type gets its own editor form, handed the device from the
@@ -145,9 +145,9 @@ namespace MaestroDCC
 				throw new Exception (ERROR_UNKNOWNINSTRUCTIONTYPE, null);
 			}
 
-			catch
+			catch (Exception exc)
 			{
-				throw new Exception (ERROR_UNKNOWNINSTRUCTIONTYPE, null);
+				throw new Exception (ERROR_UNKNOWNINSTRUCTIONTYPE, exc);
 			}
 		}   // NewInstructionGUI
 
