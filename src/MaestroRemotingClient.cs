@@ -155,6 +155,7 @@ namespace MaestroDCC
                     //Optional values include 'LastAutoLoadConfig or ConfigName', and 'Disk(default) or Database'
                     MaestroApp.StartInfo.Arguments = "/cfg=\"" + (configName ?? string.Empty).Replace("\"", string.Empty) + "\" /automation=true /runtimeui=RuntimeUI.DLL";
                     MaestroApp.Start();
+                    MaestroApp.Dispose();
                 }
             }
             catch (Exception exc)
@@ -184,6 +185,8 @@ namespace MaestroDCC
             {
                 Application.DoEvents();
             }
+            maestroMutex.ReleaseMutex();
+            maestroMutex.Close();
         }
 
         internal void Shutdown()
@@ -204,6 +207,7 @@ namespace MaestroDCC
                 catch { }
                 UnregisterRemotingChannel();
             }
+            m_HostList.Remove(m_HostName);
         }
 
         private static void UnregisterRemotingChannel()
