@@ -153,9 +153,9 @@ namespace MaestroDCC
             try 
 	        {
 					  	
-				IMethod objOnInitialization = null;
-				_maestroRemoteObject.LoadMethod(strMethod, ref objOnInitialization);
-                ExecuteMethod(objOnInitialization, true /* Asynchronous */);
+				IMethod objMethod = null;
+				_maestroRemoteObject.LoadMethod(strMethod, ref objMethod);
+                ExecuteMethod(objMethod, true /* Asynchronous */);
             } 
             catch 
             {

@@ -80,26 +80,25 @@ namespace MaestroDCC
 		/// </summary>
 		public override void Load( ref IGPersistObject aPersistObject )
 		{
-			bool		bLegacy;
+			bool		bTagFound;
 
 			base.Load( ref aPersistObject );
 
 			string strKey = TAG_MAESTROGETVARVALUE;
-			bLegacy = false;
+			bTagFound = false;
 
-			// The same legacy flag is passed to every nested block, so a value set for the outer
-			// block carries into the inner ones.
-			aPersistObject.BeginObjectLoad( strKey, ref bLegacy );
+			// The same found flag is passed to every nested block, and it is not checked.
+			aPersistObject.BeginObjectLoad( strKey, ref bTagFound );
 			
 			strKey = TAG_NAME;
-			aPersistObject.BeginObjectLoad( strKey, ref bLegacy );
+			aPersistObject.BeginObjectLoad( strKey, ref bTagFound );
 
 			m_strParamName.Load( ref aPersistObject );
 
 			aPersistObject.EndObjectLoad( strKey );
 
 			strKey = TAG_VALUE;
-			aPersistObject.BeginObjectLoad( strKey, ref bLegacy );
+			aPersistObject.BeginObjectLoad( strKey, ref bTagFound );
 
 			m_strParamValue.Load( ref aPersistObject );
 
@@ -153,10 +152,10 @@ namespace MaestroDCC
 			
 			if ( Instruction is CGetMaestroVariableValueInstr ) 
 			{
-				CGetMaestroVariableValueInstr Aspirate = ( CGetMaestroVariableValueInstr )Instruction;
+				CGetMaestroVariableValueInstr aInstruction = ( CGetMaestroVariableValueInstr )Instruction;
 	
-				if ( !Aspirate.ParamName.CompareTo( ref m_strParamName ) ||
-					 !Aspirate.ParamValue.CompareTo( ref m_strParamValue ) ) 
+				if ( !aInstruction.ParamName.CompareTo( ref m_strParamName ) ||
+					 !aInstruction.ParamValue.CompareTo( ref m_strParamValue ) ) 
 					return false;
 			}
 			else

@@ -110,10 +110,9 @@ namespace MaestroDCC
 			{
 				CMaestroBoolParameter objB = (CMaestroBoolParameter) objParam;
 
-				CBooleanParam objTmpWellParam = objB.m_BoolParam;
 				// Unlike the other parameter kinds, this CompareTo takes its argument by value,
 				// not by ref.
-				if (this.m_BoolParam.CompareTo (objTmpWellParam))
+				if (this.m_BoolParam.CompareTo (objB.m_BoolParam))
 					return true;
 			}
 

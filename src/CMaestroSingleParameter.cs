@@ -108,10 +108,10 @@ namespace MaestroDCC
 			// cast to more important parameter class that contains global variable pointer
 			if (objParam is CMaestroSingleParameter)
 			{
-				CMaestroSingleParameter objStr = (CMaestroSingleParameter) objParam;
+				CMaestroSingleParameter objSingle = (CMaestroSingleParameter) objParam;
 
-				CSingleParam objTmpByteParam = objStr.m_SingleParam;
-				if (this.m_SingleParam.CompareTo (ref objTmpByteParam))
+				CSingleParam objTmpParam = objSingle.m_SingleParam;
+				if (this.m_SingleParam.CompareTo (ref objTmpParam))
 					return true;
 			}
 

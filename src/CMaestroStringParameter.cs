@@ -112,8 +112,8 @@ namespace MaestroDCC
 			{
 				CMaestroStringParameter objStr = (CMaestroStringParameter) objParam;
 
-				CStringParam objTmpWellParam = objStr.m_StringParam;
-				if (this.m_StringParam.CompareTo (ref objTmpWellParam))
+				CStringParam objTmpParam = objStr.m_StringParam;
+				if (this.m_StringParam.CompareTo (ref objTmpParam))
 					return true;
 			}
 

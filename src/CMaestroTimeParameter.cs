@@ -117,10 +117,10 @@ namespace MaestroDCC
             // cast to more important parameter class that contains global variable pointer
             if (objParam is CMaestroTimeParameter)
             {
-                CMaestroTimeParameter objB = (CMaestroTimeParameter)objParam;
+                CMaestroTimeParameter objTime = (CMaestroTimeParameter)objParam;
 
-                CTimeParam objTmpWellParam = objB._timeParam;
-                if (_timeParam.CompareTo(ref objTmpWellParam))
+                CTimeParam objTmpParam = objTime._timeParam;
+                if (_timeParam.CompareTo(ref objTmpParam))
                     return true;
             }
 

@@ -77,25 +77,25 @@ namespace MaestroDCC
 		/// </summary>
 		public override void Load( ref IGPersistObject aPersistObject )
 		{
-			bool		bLegacy;
+			bool		bTagFound;
 
 			base.Load( ref aPersistObject );
 
 			string strKey = TAG_MAESTROSETVARVALUE;
-			bLegacy = false;
+			bTagFound = false;
 
-			// One legacy flag is shared by all three nested begins.
-			aPersistObject.BeginObjectLoad( strKey, ref bLegacy );
+			// One found flag is shared by all three nested begins and is not checked.
+			aPersistObject.BeginObjectLoad( strKey, ref bTagFound );
 		
 			strKey = TAG_NAME;
-			aPersistObject.BeginObjectLoad( strKey, ref bLegacy );
+			aPersistObject.BeginObjectLoad( strKey, ref bTagFound );
 
 			m_strParamName.Load( ref aPersistObject );
 
 			aPersistObject.EndObjectLoad( strKey );
 
 			strKey = TAG_VALUE;
-			aPersistObject.BeginObjectLoad( strKey, ref bLegacy );
+			aPersistObject.BeginObjectLoad( strKey, ref bTagFound );
 
 			m_strParamValue.Load( ref aPersistObject );
 
@@ -147,10 +147,10 @@ namespace MaestroDCC
 			
 			if ( Instruction is CSetMaestroVariableValueInstr ) 
 			{
-				CSetMaestroVariableValueInstr Aspirate = ( CSetMaestroVariableValueInstr )Instruction;
+				CSetMaestroVariableValueInstr aInstruction = ( CSetMaestroVariableValueInstr )Instruction;
 	
-				if ( !Aspirate.ParamName.CompareTo( ref m_strParamName ) ||
-					 !Aspirate.ParamValue.CompareTo( ref m_strParamValue ) ) 
+				if ( !aInstruction.ParamName.CompareTo( ref m_strParamName ) ||
+					 !aInstruction.ParamValue.CompareTo( ref m_strParamValue ) ) 
 					return false;
 			}
 			else

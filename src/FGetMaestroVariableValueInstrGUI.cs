@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using CaliperLifeSciences.iLinkPro.BaseDCC;
 using CaliperLifeSciences.Shared.DCCInterfaces;
-using ReplicatorCommonVariableGUI = CaliperLifeSciences.Shared.CommonVarControl;
+using CommonVarControl = CaliperLifeSciences.Shared.CommonVarControl;
 using CaliperLifeSciences.Shared.VariablesInterfaces;
 using CaliperLifeSciences.Maestro.MaestroRemotingInterfaces;
 
@@ -28,13 +28,13 @@ namespace MaestroDCC
 		private System.Windows.Forms.Button buttonOK;
 
 
-		private ReplicatorCommonVariableGUI.StringVarGUI NameStringVarGUI;
-		private ReplicatorCommonVariableGUI.StringVarGUI ValueStringVarGUI;
+		private CommonVarControl.StringVarGUI NameStringVarGUI;
+		private CommonVarControl.StringVarGUI ValueStringVarGUI;
 
 
 		private IRemotingInterface						m_objMaestroICP;
-		private ReplicatorCommonVariableGUI.CStringParam			m_tmpStrParamName;
-		private ReplicatorCommonVariableGUI.CStringParam			m_tmpStrParamValue;
+		private CommonVarControl.CStringParam			m_tmpStrParamName;
+		private CommonVarControl.CStringParam			m_tmpStrParamValue;
 
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.RichTextBox richTextBox1;
@@ -45,8 +45,8 @@ namespace MaestroDCC
 		{
 			InitializeComponent();
 			
-			m_tmpStrParamName	= new ReplicatorCommonVariableGUI.CStringParam();
-			m_tmpStrParamValue	= new ReplicatorCommonVariableGUI.CStringParam();
+			m_tmpStrParamName	= new CommonVarControl.CStringParam();
+			m_tmpStrParamValue	= new CommonVarControl.CStringParam();
 			// Restricts the value parameter to variables only, so no literal can be entered.
 			m_tmpStrParamValue.VariableOnly = true;
 		}
@@ -266,7 +266,7 @@ namespace MaestroDCC
 			}
 
 			// Copies into the step's own parameter objects instead of replacing them.
-			ReplicatorCommonVariableGUI.CStringParam strParam = ((CGetMaestroVariableValueInstr)m_MyInstruction).ParamName;
+			CommonVarControl.CStringParam strParam = ((CGetMaestroVariableValueInstr)m_MyInstruction).ParamName;
 			m_tmpStrParamName.CopyTo(ref strParam);
 			strParam = ((CGetMaestroVariableValueInstr)m_MyInstruction).ParamValue;
 			m_tmpStrParamValue.CopyTo(ref strParam);

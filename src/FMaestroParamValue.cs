@@ -93,8 +93,8 @@ namespace MaestroDCC
                     {
                         CMaestroTimeParameter objAETimeParameter = (CMaestroTimeParameter)objAEParam;
                         this._timeVarGUI.Visible = true;
-                        CTimeParam single1 = objAETimeParameter.TimeParam;
-                        this._timeVarGUI.AttachTo(ref single1);
+                        CTimeParam time1 = objAETimeParameter.TimeParam;
+                        this._timeVarGUI.AttachTo(ref time1);
                         this._timeVarGUI.VariablesPoolGUIToUse = poolGUI;
                     }
                     break;

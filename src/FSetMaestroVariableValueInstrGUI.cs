@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using CaliperLifeSciences.iLinkPro.BaseDCC;
 using CaliperLifeSciences.Maestro.MaestroRemotingInterfaces;
 using CaliperLifeSciences.Shared.DCCInterfaces;
-using ReplicatorCommonVariableGUI = CaliperLifeSciences.Shared.CommonVarControl;
+using CommonVarControl = CaliperLifeSciences.Shared.CommonVarControl;
 using CaliperLifeSciences.Shared.VariablesInterfaces;
 using CaliperLifeSciences.Shared.GeneralInterfaces;
 
@@ -29,13 +29,13 @@ namespace MaestroDCC
 		private System.Windows.Forms.Button buttonOK;
 
 
-		private ReplicatorCommonVariableGUI.StringVarGUI NameStringVarGUI;
-		private ReplicatorCommonVariableGUI.StringVarGUI ValueStringVarGUI;
+		private CommonVarControl.StringVarGUI NameStringVarGUI;
+		private CommonVarControl.StringVarGUI ValueStringVarGUI;
 
 
 		private IRemotingInterface						m_objMaestroICP;
-		private ReplicatorCommonVariableGUI.CStringParam			m_tmpStrParamName;
-		private ReplicatorCommonVariableGUI.CStringParam			m_tmpStrParamValue;
+		private CommonVarControl.CStringParam			m_tmpStrParamName;
+		private CommonVarControl.CStringParam			m_tmpStrParamValue;
 
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.RichTextBox richTextBox1;
@@ -46,8 +46,8 @@ namespace MaestroDCC
 		{
 			InitializeComponent();
 			
-			m_tmpStrParamName	= new ReplicatorCommonVariableGUI.CStringParam();
-			m_tmpStrParamValue	= new ReplicatorCommonVariableGUI.CStringParam();
+			m_tmpStrParamName	= new CommonVarControl.CStringParam();
+			m_tmpStrParamValue	= new CommonVarControl.CStringParam();
 
 		}
 
@@ -275,7 +275,7 @@ namespace MaestroDCC
 
 			// Temporary values are copied into the step's existing parameter objects, so any
 			// references held elsewhere still see the update.
-			ReplicatorCommonVariableGUI.CStringParam strParam = ((CSetMaestroVariableValueInstr)m_MyInstruction).ParamName;
+			CommonVarControl.CStringParam strParam = ((CSetMaestroVariableValueInstr)m_MyInstruction).ParamName;
 			m_tmpStrParamName.CopyTo(ref strParam);
 			strParam = ((CSetMaestroVariableValueInstr)m_MyInstruction).ParamValue;
 			m_tmpStrParamValue.CopyTo(ref strParam);

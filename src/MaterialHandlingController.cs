@@ -391,15 +391,14 @@ namespace MaestroDCC
                 //
                 m_DeckControl.VariablesPoolToUse = m_VariablePool;
 
-                // Despite its name, this holds the number of deck positions, not rows.
-                int MAXROWS_SCICLONE_1 = 20 ;
+                int MAX_POSITIONS = 20 ;
 
                 if ( CDeviceControl.TypeIsZephyr )
                 {
-                    MAXROWS_SCICLONE_1 = 12;
+                    MAX_POSITIONS = 12;
                 }
 
-                for (int counter = 1; counter <= MAXROWS_SCICLONE_1; counter++)
+                for (int counter = 1; counter <= MAX_POSITIONS; counter++)
                 {
                     m_DeckControl.UpdatePosition(counter);
                 }
