@@ -144,10 +144,6 @@ namespace MaestroDCC
         /// <returns>void</returns>
         private void RunAsyncMethodNoErrorIfAbsent(ISciCallback objParent, string strMethod)
         {
-	        // These stay at 0 and "" so that the catch below always reports success.
-	        int nLastAsyncCompletionStatus = 0;
-            String sLastAsyncCompletionStatusDescription = "";
-            
             RaiseErrorIfIAmBusyAndSetState(objParent);
 
             try 
@@ -163,7 +159,7 @@ namespace MaestroDCC
                 // flag is false after the asynchronous ExecuteMethod path, ExecutionStatus(0, "")
                 // takes its asynchronous branch: it reports OK to the parent and sets the state to
                 // idle.
-                ExecutionStatus(nLastAsyncCompletionStatus, sLastAsyncCompletionStatusDescription);
+                ExecutionStatus(0, "");
             }
         }
 

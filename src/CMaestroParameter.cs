@@ -155,8 +155,7 @@ namespace MaestroDCC
 
 				// param type
 				strTag = TAG_PARAMETERTYPE;
-                int i = (int)m_eParamType;
-                objPersist.SaveIntegerField(strTag, i);
+                objPersist.SaveIntegerField(strTag, (int)m_eParamType);
 
 			// # parameter #
 			strTag = TAG_MAESTROPARAMETER;

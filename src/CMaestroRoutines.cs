@@ -25,8 +25,7 @@ namespace MaestroDCC
 		/// </summary>
 		public static void LoadMaestroApp (IRemotingInterface objMaestro, string strApp)
 		{
-			string sTmpApp = strApp;
-			objMaestro.LoadApplication(sTmpApp);
+			objMaestro.LoadApplication(strApp);
 			MinimizeMaestroUI (objMaestro);
 		} // LoadMaestroApp
 
@@ -40,16 +39,14 @@ namespace MaestroDCC
 
 		public static void LoadMaestroWorklist (IRemotingInterface objMaestro, string strWorklist)
 		{
-			string sTmpWorklist = strWorklist;
-			objMaestro.LoadWorklist(sTmpWorklist);
+			objMaestro.LoadWorklist(strWorklist);
 			MinimizeMaestroUI (objMaestro);
 		} // LoadMaestroWorklist
 
 
 		public static void ExecuteMaestroWorklist (IRemotingInterface objMaestro, string strWorklist)
 		{
-			string sTmpWorklist = strWorklist;
-			objMaestro.ExecuteWorklist(sTmpWorklist);
+			objMaestro.ExecuteWorklist(strWorklist);
 			MinimizeMaestroUI (objMaestro);
 		} // ExecuteMaestroWorklist
 
@@ -83,10 +80,9 @@ namespace MaestroDCC
 		/// <param name="objMaestro">remoting object reference for calling remote object</param>
 		public static void MinimizeMaestroUI (IRemotingInterface objMaestro)
 		{
-            System.Windows.Forms.FormWindowState windowState = System.Windows.Forms.FormWindowState.Minimized;
             // The window state is set on the remote object, so this is a remoting call and can
             // fail like any other command.
-            objMaestro.WindowState = windowState;
+            objMaestro.WindowState = System.Windows.Forms.FormWindowState.Minimized;
 		} // MinimizeMaestroUI
 
 
@@ -96,8 +92,7 @@ namespace MaestroDCC
 		/// <param name="objMaestro">remoting object reference for calling remote object</param>
 		public static void NormalMaestroUI (IRemotingInterface objMaestro)
 		{
-            System.Windows.Forms.FormWindowState windowState = System.Windows.Forms.FormWindowState.Normal;
-            objMaestro.WindowState = windowState;
+            objMaestro.WindowState = System.Windows.Forms.FormWindowState.Normal;
 		} // NormalMaestroUI
 #endregion
 

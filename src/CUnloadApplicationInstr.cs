@@ -32,7 +32,7 @@ namespace MaestroDCC
 		{
 			// The copy keeps only the device designation and takes no other state from this step.
 			CUnloadApplicationInstr NewOne =new CUnloadApplicationInstr(base.m_strMyDeviceDesignation);
-			return (IDvInstruction)NewOne;
+			return NewOne;
 		}
 
 		/// <summary>

@@ -95,12 +95,10 @@ namespace MaestroDCC
 		/// <returns>true if the consumable is in the shared database.</returns>
 		public bool consumableInDatabase (string consumableGuid)
 		{
-			// Linear scan by ID with case-sensitive string equality; each entry is cast to the
-			// consumable type.
+			// Linear scan by ID with case-sensitive string equality.
 			for (int i = 0; i <= m_AllConsumables.GetUpperBound(0); ++i)
 			{
-				Object ct = m_AllConsumables.GetValue(i);
-				clsConsumable consumable = (clsConsumable) ct;
+				clsConsumable consumable = m_AllConsumables[i];
 				if (consumable.ConsumableID.Equals(consumableGuid))
 				{
 					return true;

@@ -240,8 +240,7 @@ namespace MaestroDCC
 
             //In property grid single value is editable region.
             //So set the length only for single value.
-            short sLength = 5;
-            SingleVarGUI.decimalPlaces = sLength;
+            SingleVarGUI.decimalPlaces = 5;
         }
         
         private void buttonOK_Click(object sender, System.EventArgs e)

@@ -70,12 +70,9 @@ namespace MaestroDCC
 
             string strURL = RemotingSettings.RemoteObjectURL;
 
-            string[] ports;
-            ports = ports = strURL.Split(':');
+            string[] ports = strURL.Split(':');
 
-            string[] strings = new string[5] { ports[0], "://", m_HostName,":", ports[2] };
-
-            m_RemoteObjectURL = string.Concat(strings);
+            m_RemoteObjectURL = ports[0] + "://" + m_HostName + ":" + ports[2];
 
 
             if (m_RemotingChannel == null)
@@ -93,7 +90,6 @@ namespace MaestroDCC
             {
                 BinaryServerFormatterSinkProvider binaryFormatterSinkProvider
                     = new BinaryServerFormatterSinkProvider();
-                binaryFormatterSinkProvider.TypeFilterLevel = TypeFilterLevel.Low;
                 binaryFormatterSinkProvider.TypeFilterLevel = TypeFilterLevel.Low;
 
                 System.Collections.IDictionary props = new Hashtable();

@@ -102,10 +102,8 @@ namespace MaestroDCC
         /// </summary>
         private void control_EventMoveDeckItem(int Index, int X, int Y, int plateLocation)
         {
-            object DragSource = this;
-            
             // Throw an event to tell others that a material drag and drop is taking place
-            MaterialDragDropComplete ( DragSource, X, Y );
+            MaterialDragDropComplete ( this, X, Y );
 
         }
 
@@ -136,10 +134,8 @@ namespace MaestroDCC
                 
                     System.Console.WriteLine("MaestroDeckController Event_SelectDeckItemEvent: Consumable Being Dragged = " + m_MaterialSelected.Consumable.ConsumableName+" "+m_MaterialSelected.Consumable.Density);
 
-                    CaliperLifeSciences.Shared.MaterialInterface.IDvMaterial MaterialSelectedCasted= m_MaterialSelected;
-
                     // THROW SELECT EVENT TO LINK
-                    ThrowEventMaterialSelectedToDrag(Designator, ConvertMaestroRowColumnToLogicalPosition(plateLocation), MaterialSelectedCasted);
+                    ThrowEventMaterialSelectedToDrag(Designator, ConvertMaestroRowColumnToLogicalPosition(plateLocation), m_MaterialSelected);
                 }
 
             }
@@ -199,11 +195,7 @@ namespace MaestroDCC
         /// </summary>
         private Int16 ConvertMaestroRowColumnToLogicalPosition(int plateLocation)
         {
-            Int16 logicalPosition;
-
-            logicalPosition = (Int16) plateLocation;
-
-            return logicalPosition;
+            return (Int16) plateLocation;
         }
         /// <summary>
         /// Returns -1 when the material is not in the pool, and otherwise its position on the
@@ -307,8 +299,6 @@ namespace MaestroDCC
             ConvertMaestroLogicalPositionToRowColumn(logicalPosition, ref row, ref column);
 
             
-            string variableDesignation = Destination;
-
             string id = System.Guid.NewGuid().ToString ();
 
             CDeckElementInfo deckElementInfo;
@@ -328,7 +318,7 @@ namespace MaestroDCC
             dev.Value = deckElementInfo;
 
 
-            dev.Designation = variableDesignation;
+            dev.Designation = Destination;
             dev.ID          = id;
 
             VariablePool layoutTemplate = ( VariablePool ) DestinationVariablePool; 
@@ -533,7 +523,6 @@ namespace MaestroDCC
             m_DeckControl.LabelVisible = true;
 
             // Set the text in the lable
-            string myDesignator = Designator;
             m_DeckControl.LabelText = Designator;
 
         }
@@ -626,15 +615,13 @@ namespace MaestroDCC
 
         private IVVariable GetDeckElementVariableFromCollection(List<IVVariable> variablesCollection, Int32 currentVariableCounter)
         {
-            IVVariable deckElementVariable = variablesCollection[currentVariableCounter];
-            return deckElementVariable;
+            return variablesCollection[currentVariableCounter];
         }
 
         private CDeckElementInfo GetDeckElementInfoFromCollection(List<IVVariable> variablesCollection, Int32 currentVariableCounter)
         {
             IVDeckElementVariable myDeckElementVariable = ( IVDeckElementVariable ) GetDeckElementVariableFromCollection(variablesCollection, currentVariableCounter);
-            CDeckElementInfo deckElementInfo = myDeckElementVariable.Value;
-            return deckElementInfo;
+            return myDeckElementVariable.Value;
         }
 
 
@@ -677,8 +664,7 @@ namespace MaestroDCC
                 else
                 {
                     // the drop was outside the material layout, so signal the drag and drop as complete
-                    object newSource = new object();
-                    MaterialDragDropComplete(newSource, -9999, -9999 ); 
+                    MaterialDragDropComplete(new object(), -9999, -9999 ); 
                 }
 
                 // null out the m_MaterialSelected
