@@ -959,14 +959,15 @@ namespace MaestroDCC
 			else 
 			{
 				//we made it to this handler erroneously
-                m_sLastAsyncCompletionStatusDescription = "GUI Request for unsupported Instruction type";
-                // -1499 marks an instruction type this adapter does not handle. -1498 is used
-                // below for failures that are not COM errors.
-                m_nLastAsyncCompletionStatus = -1499;
+                m_sLastAsyncCompletionStatusDescription = CConstants.Exceptions.ErrorDescUnsupportedInstruction;
+                // ErrorUnsupportedInstruction marks an instruction type this adapter does not
+                // handle. ErrorMaestroInstructionFailed is used below for failures that are not COM
+                // errors.
+                m_nLastAsyncCompletionStatus = CConstants.Exceptions.ErrorUnsupportedInstruction;
                 // The flag is cleared in the error paths so a pending synchronous wait cannot
                 // block on a call that will never complete.
                 m_bAsyncCallInProgress = false;
-				TellParentThatWeAreDone(PARENT_ERROR_STATUS, -1499, "GUI Request for unsupported Instruction type");
+				TellParentThatWeAreDone(PARENT_ERROR_STATUS, CConstants.Exceptions.ErrorUnsupportedInstruction, CConstants.Exceptions.ErrorDescUnsupportedInstruction);
 			}
 			return null;
 		}
@@ -1035,7 +1036,7 @@ namespace MaestroDCC
                             else
                             {
                                 // An unrecognized parameter type stops the instruction before the
-                                // method runs, and the general handler reports it with -1498.
+                                // method runs, and the general handler reports it with ErrorMaestroInstructionFailed.
                                 throw new Exception("Unknown parameter type: " +  objILinkParameter.Name);
                             }
 
@@ -1066,13 +1067,13 @@ namespace MaestroDCC
                     this.m_sLastAsyncCompletionStatusDescription = Ex.Message;
                     this.m_bAsyncCallInProgress = false;
 					TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, 
-						-1498, "Maestro instruction failed: " + Ex.Message);
+						CConstants.Exceptions.ErrorMaestroInstructionFailed, CConstants.Exceptions.ErrorDescMaestroInstructionFailed + Ex.Message);
 				}
 			}
 			else
 			{
 				//we made it to this handler erroneously
-				TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, -1499, "GUI Request for unsupported Instruction type");
+				TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, CConstants.Exceptions.ErrorUnsupportedInstruction, CConstants.Exceptions.ErrorDescUnsupportedInstruction);
 			}
 
 		}
@@ -1110,13 +1111,13 @@ namespace MaestroDCC
                     this.m_sLastAsyncCompletionStatusDescription = Ex.Message;
                     this.m_bAsyncCallInProgress = false;
                     TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS,
-                        -1498, "Maestro instruction failed: " + Ex.Message);
+                        CConstants.Exceptions.ErrorMaestroInstructionFailed, CConstants.Exceptions.ErrorDescMaestroInstructionFailed + Ex.Message);
                 }
 			}
 			else
 			{
 				//we made it to this handler erroneously
-                TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, -1499, "GUI Request for unsupported Instruction type");
+                TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, CConstants.Exceptions.ErrorUnsupportedInstruction, CConstants.Exceptions.ErrorDescUnsupportedInstruction);
 			}
 		}
 
@@ -1151,13 +1152,13 @@ namespace MaestroDCC
                     this.m_sLastAsyncCompletionStatusDescription = Ex.Message;
                     this.m_bAsyncCallInProgress = false;
                     TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS,
-                        -1498, "Maestro instruction failed: " + Ex.Message);
+                        CConstants.Exceptions.ErrorMaestroInstructionFailed, CConstants.Exceptions.ErrorDescMaestroInstructionFailed + Ex.Message);
                 }
 			}
 			else
 			{
 				//we made it to this handler erroneously
-                TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, -1499, "GUI Request for unsupported Instruction type");
+                TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, CConstants.Exceptions.ErrorUnsupportedInstruction, CConstants.Exceptions.ErrorDescUnsupportedInstruction);
 			}
 		}
 
@@ -1195,13 +1196,13 @@ namespace MaestroDCC
                     this.m_sLastAsyncCompletionStatusDescription = Ex.Message;
                     this.m_bAsyncCallInProgress = false;
                     TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS,
-                        -1498, "Maestro instruction failed: " + Ex.Message);
+                        CConstants.Exceptions.ErrorMaestroInstructionFailed, CConstants.Exceptions.ErrorDescMaestroInstructionFailed + Ex.Message);
                 }
 			}
 			else
 			{
 				//we made it to this handler erroneously
-                TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, -1499, "GUI Request for unsupported Instruction type");
+                TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, CConstants.Exceptions.ErrorUnsupportedInstruction, CConstants.Exceptions.ErrorDescUnsupportedInstruction);
 			}
 		}
 
@@ -1236,13 +1237,13 @@ namespace MaestroDCC
                     this.m_sLastAsyncCompletionStatusDescription = Ex.Message;
                     this.m_bAsyncCallInProgress = false;
                     TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS,
-                        -1498, "Maestro instruction failed: " + Ex.Message);
+                        CConstants.Exceptions.ErrorMaestroInstructionFailed, CConstants.Exceptions.ErrorDescMaestroInstructionFailed + Ex.Message);
                 }
 			}
 			else
 			{
 				//we made it to this handler erroneously
-				TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, -1499, "GUI Request for unsupported Instruction type");
+				TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, CConstants.Exceptions.ErrorUnsupportedInstruction, CConstants.Exceptions.ErrorDescUnsupportedInstruction);
 			}
 		}
 
@@ -1283,14 +1284,14 @@ namespace MaestroDCC
                     this.m_sLastAsyncCompletionStatusDescription = Ex.Message;
                     this.m_bAsyncCallInProgress = false;
                     TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS,
-                        -1498, "Maestro instruction failed: " + Ex.Message);
+                        CConstants.Exceptions.ErrorMaestroInstructionFailed, CConstants.Exceptions.ErrorDescMaestroInstructionFailed + Ex.Message);
                 }
 			}
 			else
 			{
 				//we made it to this handler erroneously
-				TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, -1499, 
-					"GUI Request for unsupported Instruction type");
+				TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, CConstants.Exceptions.ErrorUnsupportedInstruction, 
+					CConstants.Exceptions.ErrorDescUnsupportedInstruction);
 			}
 		}
 
@@ -1308,7 +1309,7 @@ namespace MaestroDCC
 				try
 				{
 					// The cast to string throws InvalidCastException if the variable holds another
-					// type. The general handler then reports it with -1498.
+					// type. The general handler then reports it with ErrorMaestroInstructionFailed.
 					objInstruction.ParamValue.IVStringVariable_Value = (string)GetMaestroVariableValue(objInstruction.ParamName.IVStringVariable_Value);
 
 					TellParentThatWeAreDone(CBaseDeviceControl.PARENT_OK_STATUS, 
@@ -1329,14 +1330,14 @@ namespace MaestroDCC
                     this.m_sLastAsyncCompletionStatusDescription = Ex.Message;
                     this.m_bAsyncCallInProgress = false;
                     TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS,
-                        -1498, "Maestro instruction failed: " + Ex.Message);
+                        CConstants.Exceptions.ErrorMaestroInstructionFailed, CConstants.Exceptions.ErrorDescMaestroInstructionFailed + Ex.Message);
                 }
 			}
 			else
 			{
 				//we made it to this handler erroneously
-				TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, -1499, 
-					"GUI Request for unsupported Instruction type");
+				TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, CConstants.Exceptions.ErrorUnsupportedInstruction, 
+					CConstants.Exceptions.ErrorDescUnsupportedInstruction);
 			}
 		}
 
@@ -1375,14 +1376,14 @@ namespace MaestroDCC
                     this.m_sLastAsyncCompletionStatusDescription = Ex.Message;
                     this.m_bAsyncCallInProgress = false;
                     TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS,
-                        -1498, "Maestro instruction failed: " + Ex.Message);
+                        CConstants.Exceptions.ErrorMaestroInstructionFailed, CConstants.Exceptions.ErrorDescMaestroInstructionFailed + Ex.Message);
                 }
 			}
 			else
 			{
 				//we made it to this handler erroneously
-				TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, -1499, 
-					"GUI Request for unsupported Instruction type");
+				TellParentThatWeAreDone(CBaseDeviceControl.PARENT_ERROR_STATUS, CConstants.Exceptions.ErrorUnsupportedInstruction, 
+					CConstants.Exceptions.ErrorDescUnsupportedInstruction);
 			}
 		}
 		

@@ -235,10 +235,10 @@ namespace MaestroDCC
         /// </summary>
         private void ConvertMaestroLogicalPositionToRowColumn(int logicalPosition, ref int row, ref int column)
         {
-            Int16 MAX_COLUMNS = 5;
+            Int16 MAX_COLUMNS = MAX_COLUMNS_SCICLONE;
 
             if ( CDeviceControl.TypeIsZephyr )
-                MAX_COLUMNS = 4;
+                MAX_COLUMNS = MAX_COLUMNS_ZEPHYR;
 
             // NOTE, We assume row and column start at 1 
             int rowDivied = (logicalPosition - 1) / MAX_COLUMNS;
@@ -253,9 +253,9 @@ namespace MaestroDCC
             {
                 // the last position of a row maps to the last column of the deck
                 if ( CDeviceControl.TypeIsZephyr )
-                    column = 4;
+                    column = MAX_COLUMNS_ZEPHYR;
                 else
-                    column = 5;
+                    column = MAX_COLUMNS_SCICLONE;
             }
             // A row is only zero for positions of 0 or less, which then map to the last row.
             if (row == 0)
@@ -726,12 +726,12 @@ namespace MaestroDCC
                         
                         CDeckElementInfo materialInformation        = myDeckElementVariable.Value;
 
-                        Int32 MAX_COLUMNS                           = 5;
+                        Int32 MAX_COLUMNS                           = MAX_COLUMNS_SCICLONE;
                         int column                                  = materialInformation.ColumnOnDeck;
 
                         if ( CDeviceControl.TypeIsZephyr )
                         {
-                            MAX_COLUMNS                             = 4;
+                            MAX_COLUMNS                             = MAX_COLUMNS_ZEPHYR;
                         }
 
                         // The inverse of ConvertMaestroLogicalPositionToRowColumn: on the 5-column
