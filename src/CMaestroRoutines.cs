@@ -57,8 +57,7 @@ namespace MaestroDCC
 		/// </summary>
 		public static void GetMostRecentLogFilename (IRemotingInterface objMaestro, out string sLogFilename)
 		{
-			string sFilename = "";
-			sFilename = objMaestro.GetMostRecentLogFilename();
+			string sFilename = objMaestro.GetMostRecentLogFilename();
 			MinimizeMaestroUI (objMaestro);
 
 			// done

@@ -231,11 +231,9 @@ namespace MaestroDCC
 
         public string GetMaestroStartupOption()
         {
-            string retVal = "0";
-
             rKey = Registry.LocalMachine;
             rKey = rKey.OpenSubKey(REG_STARTUPOPTION_PATH, true);
-            retVal = rKey.GetValue(REG_STARTUPOPTION, "0").ToString();
+            string retVal = rKey.GetValue(REG_STARTUPOPTION, "0").ToString();
 
             rKey.Close();
 
